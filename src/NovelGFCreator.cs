@@ -1,0 +1,40 @@
+using NovelGeneralCreatorNS;
+using NovelGeneralActivity;
+namespace NovelWholebodyAcqAcitivityNS
+{
+    public class NovelGFCreator : INovelGeneralCreator
+    {
+        public string[] GFClassList
+        {
+            get
+            {
+                return this.SupportClassNames;
+            }
+            set
+            {
+
+            }
+        }
+
+        private string[] SupportClassNames = new string[] { "NovelWholebodyAcqAcitivity" };
+
+        public object CreateObject(string strClassName)
+        {
+            object o = null;
+
+            switch (strClassName)
+            {
+                case "NovelWholebodyAcqAcitivity":
+                    NovelWholebodyAcqAcitivity novelWholebodyActivity = new NovelWholebodyAcqAcitivity();
+                    novelWholebodyActivity.SPECTScanExceptionMgr.GeneralActivity = (NovelGeneralActivity.NovelGeneralActivity)novelWholebodyActivity;
+                    novelWholebodyActivity.SPECTScanExceptionMgr.CurrentActiveType = typeof(NovelWholebodyAcqAcitivity);
+                    o = novelWholebodyActivity;
+                    break;
+                default:
+                    break;
+            }
+
+            return o;
+        }
+    }
+}
