@@ -1,5 +1,5 @@
 using NovelGeneralCreatorNS;
-using NovelGeneralActivity;
+using NovelGeneralActivityNS;
 namespace NovelWholebodyAcqAcitivityNS
 {
     public class NovelGFCreator : INovelGeneralCreator
@@ -26,7 +26,7 @@ namespace NovelWholebodyAcqAcitivityNS
             {
                 case "NovelWholebodyAcqAcitivity":
                     NovelWholebodyAcqAcitivity novelWholebodyActivity = new NovelWholebodyAcqAcitivity();
-                    novelWholebodyActivity.SPECTScanExceptionMgr.GeneralActivity = (NovelGeneralActivity.NovelGeneralActivity)novelWholebodyActivity;
+                    novelWholebodyActivity.SPECTScanExceptionMgr.GeneralActivity = (NovelGeneralActivity)novelWholebodyActivity;
                     novelWholebodyActivity.SPECTScanExceptionMgr.CurrentActiveType = typeof(NovelWholebodyAcqAcitivity);
                     o = novelWholebodyActivity;
                     break;

@@ -1,5 +1,5 @@
 using BusMessageDefine;
-using NovelSPECTAcqParamControl;
+using NovelSPECTAcqParamControlNS;
 
 namespace NovelWholebodyAcqAcitivityNS
 {
