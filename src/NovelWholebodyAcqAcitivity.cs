@@ -279,6 +279,7 @@ namespace NovelWholebodyAcqAcitivityNS
             catch (Exception ex)
             {
                 NovelLog.WriteLog(Log4NetLevel.Error, "NovelMedicalStation", "ConfigAcqParm", "ConfigAcqParm failed, error: {0}", ex.Message);
+                throw;
             }
         }
 

@@ -7,6 +7,7 @@ using NovelDBDefineNS;
 using NovelGeneralActivityNS;
 using NovelMedicalPlatformConfigNS;
 using NovelSPECTAcqDefineNS;
+using NovelSPECTAcqDefineNS.PulseDeinfe;
 using NovelSPECTAcqParamControlNS.MainParamCtrls;
 using NovelSPECTAcqParamControlNS.Other;
 using NovelWholebodyAcqAcitivityNS;
@@ -115,6 +116,14 @@ namespace NovelWholebodyAcqAcitivityTestsNS
             Assert.Equal(6, activity.SPECTScanParam.wbStopCriteria.nNumberOfFOV_WB);
             Assert.Equal(dDefaultPixelSize / 2.0, activity.PixelSizeX);
             Assert.Equal(dDefaultPixelSize / 2.0, activity.PixelSizeY);
+
+            string strTemplate = File.ReadAllText(Path.Combine(m_strFolder, "WB1.xml"));
+            NovelWholebodyAcqAcitivity failingActivity = CreateActivity();
+            failingActivity.ScanParamControls.OfType<OtherControl>().Single().SetParams(null, new NovelDetectorImaging());
+            failingActivity.OnSPECTScanCommand(NovelWholebodyAcqAcitivity.StartScanCommand, null);
+            Assert.Equal(eNovelAcqState.eAcqState_Idle, failingActivity.AcqState);
+            Assert.False(failingActivity.SaveActivityParam(m_strFolder));
+            Assert.Equal(strTemplate, File.ReadAllText(Path.Combine(m_strFolder, "WB1.xml")));
         }
 
         [Fact]
