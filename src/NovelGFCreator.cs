@@ -1,5 +1,4 @@
 using NovelGeneralCreatorNS;
-using NovelGeneralActivityNS;
 namespace NovelWholebodyAcqAcitivityNS
 {
     public class NovelGFCreator : INovelGeneralCreator
@@ -26,7 +25,7 @@ namespace NovelWholebodyAcqAcitivityNS
             {
                 case "NovelWholebodyAcqAcitivity":
                     NovelWholebodyAcqAcitivity novelWholebodyActivity = new NovelWholebodyAcqAcitivity();
-                    novelWholebodyActivity.SPECTScanExceptionMgr.GeneralActivity = (NovelGeneralActivity)novelWholebodyActivity;
+                    novelWholebodyActivity.SPECTScanExceptionMgr.GeneralActivity = novelWholebodyActivity;
                     novelWholebodyActivity.SPECTScanExceptionMgr.CurrentActiveType = typeof(NovelWholebodyAcqAcitivity);
                     o = novelWholebodyActivity;
                     break;
