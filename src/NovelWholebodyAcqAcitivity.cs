@@ -190,20 +190,20 @@ namespace NovelWholebodyAcqAcitivityNS
             {
                 return;
             }
-            double oneFov = (400 / (double)novelWholeBodyParam.detectorImageParam.nMatrixY);
+            double dOnePixelSize = (400 / (double)novelWholeBodyParam.detectorImageParam.nMatrixY);
             if (null != novelWholeBodyParam.wbStopCriteria)
             {
-                int dDetYEffective = Math.Abs(novelWholeBodyParam.wbStopCriteria.nStopScanWB - novelWholeBodyParam.wbStopCriteria.nStartScanWB);
-                if (0 < dDetYEffective)
+                int nDetYEffective = Math.Abs(novelWholeBodyParam.wbStopCriteria.nStopScanWB - novelWholeBodyParam.wbStopCriteria.nStartScanWB);
+                if (0 < nDetYEffective)
                 {
                     //单位换算
-                    dDetYEffective = dDetYEffective / 10;
+                    nDetYEffective = nDetYEffective / 10;
 
-                    double dOverLapDetY = novelWholeBodyParam.wbStopCriteria.nOverlapPixels4FOVs * oneFov;
+                    double dOverLapDetY = novelWholeBodyParam.wbStopCriteria.nOverlapPixels4FOVs * dOnePixelSize;
                     double dOneFOVSize = 400 - dOverLapDetY;
                     if (0 < dOneFOVSize)
                     {
-                        double dFOVNum = (double)dDetYEffective / dOneFOVSize;
+                        double dFOVNum = nDetYEffective / dOneFOVSize;
                         novelWholeBodyParam.wbStopCriteria.nNumberOfFOV_WB = (int)Math.Ceiling(dFOVNum);
                     }
                 }
