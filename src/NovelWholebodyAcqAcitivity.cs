@@ -154,14 +154,13 @@ namespace NovelWholebodyAcqAcitivityNS
         }
         protected override bool CalcPixelSize(ref double pixelSizeX, ref double pixelSizeY)
         {
-            bool ret = true;
-            double firstPixelSize = NovelMedicalPlatformConfig.Instance().GetConfigValueDouble("SystemConfig\\ScanConfig\\DefaultImagePixelSize");
-            NovelLog.WriteLog(Log4NetLevel.Info, "NovelMedicalStation", this.GetType().Name, "Default image pixel size is {0}.", firstPixelSize);
+            double dDefaultPixelSize = NovelMedicalPlatformConfig.Instance().GetConfigValueDouble("SystemConfig\\ScanConfig\\DefaultImagePixelSize");
+            NovelLog.WriteLog(Log4NetLevel.Info, "NovelMedicalStation", this.GetType().Name, "Default image pixel size is {0}.", dDefaultPixelSize);
 
-            pixelSizeX = firstPixelSize / (_CurrentScanParam.DetImageParam.DZoom);
-            pixelSizeY = firstPixelSize / (_CurrentScanParam.DetImageParam.DZoom);
+            pixelSizeX = dDefaultPixelSize / (_CurrentScanParam.DetImageParam.DZoom);
+            pixelSizeY = dDefaultPixelSize / (_CurrentScanParam.DetImageParam.DZoom);
 
-            return ret;
+            return true;
         }
 
         protected override bool GenerateAcqParam(ref NmScanEntireProtoParam acqParam)
