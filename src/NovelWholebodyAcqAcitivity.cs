@@ -89,22 +89,22 @@ namespace NovelWholebodyAcqAcitivityNS
         /// <summary>
         /// 应用启动时，加载配置文件中存储的采集参数模版
         /// </summary>
-        private void InitUIControlByConfigFile(NovelWholeBodyScanParam _novelWholeBodyScanParam)
+        private void InitUIControlByConfigFile(NovelWholeBodyScanParam novelWholeBodyScanParam)
         {
             //扫描高级设置
             if (m_scanAdvanceSettingControl != null)
             {
-                m_scanAdvanceSettingControl.SetParams(_novelWholeBodyScanParam.genenralScanParam);
+                m_scanAdvanceSettingControl.SetParams(novelWholeBodyScanParam.genenralScanParam);
             }
             //诊断界面参数控件
             if (m_otherControl != null)
             {
-                m_otherControl.SetParams(_novelWholeBodyScanParam.locationScanParam, _novelWholeBodyScanParam.detectorImageParam);
+                m_otherControl.SetParams(novelWholeBodyScanParam.locationScanParam, novelWholeBodyScanParam.detectorImageParam);
             }
             //单光子成像主界面控件
             if (m_acqMainCtrl != null)
             {
-                m_acqMainCtrl.AcqMain.SetParams(_novelWholeBodyScanParam.locationScanParam, _novelWholeBodyScanParam.detectorImageParam,_novelWholeBodyScanParam.wbStopCriteria);
+                m_acqMainCtrl.AcqMain.SetParams(novelWholeBodyScanParam.locationScanParam, novelWholeBodyScanParam.detectorImageParam,novelWholeBodyScanParam.wbStopCriteria);
             }
         }
 
@@ -122,8 +122,8 @@ namespace NovelWholebodyAcqAcitivityNS
                     return ret;
                 }
 
-                xml_serializer_manager novelSerialier = new xml_serializer_manager();
-                SPECTScanParam = novelSerialier.deserialize_from_xml(strConfigPath, typeof(NovelWholeBodyScanParam)) as NovelWholeBodyScanParam;
+                xml_serializer_manager novelSerializer = new xml_serializer_manager();
+                SPECTScanParam = novelSerializer.deserialize_from_xml(strConfigPath, typeof(NovelWholeBodyScanParam)) as NovelWholeBodyScanParam;
                 InitUIControlByConfigFile(SPECTScanParam);
             }
             catch (Exception ex)
@@ -141,9 +141,9 @@ namespace NovelWholebodyAcqAcitivityNS
             try
             {
                 string strConfigPath = Path.Combine(strParamFolderPath, ActivityUID + ".xml");
-                xml_serializer_manager novelSerialier = new xml_serializer_manager();
+                xml_serializer_manager novelSerializer = new xml_serializer_manager();
                 ConfigAcqParm(SPECTScanParam);
-                novelSerialier.serialize_to_xml(strConfigPath, SPECTScanParam);
+                novelSerializer.serialize_to_xml(strConfigPath, SPECTScanParam);
             }
             catch (Exception ex)
             {
