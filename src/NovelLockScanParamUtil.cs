@@ -60,16 +60,16 @@ namespace NovelWholebodyAcqAcitivityNS
 		}
 		private static int GetDetNum(NovelDataContext showParam)
 		{
-			int num = 0;
+			int nDetNum = 0;
 			if (showParam.DetectorFirstUsed && showParam.DetectorSecondUsed)
 			{
-				num = 2;
+				nDetNum = 2;
 			}
 			else if (showParam.DetectorFirstUsed || showParam.DetectorSecondUsed)
 			{
-				num = 1;
+				nDetNum = 1;
 			}
-			return num;
+			return nDetNum;
 		}
 	}
 }
